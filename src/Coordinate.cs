@@ -33,13 +33,11 @@ namespace SpatialReference
             double b = polarRadius;                     //polar radius
             
             double x = this.coordinate[0];
-            double y = this.coordinate[1];
+            double y = this.coordinate[1] - falseNorthing;
             double k0 = scaleFactor;
 
             double n = ((a - b) / (a + b));
             double e2 = ((Math.Pow(a, 2) - Math.Pow(b, 2)) / Math.Pow(b, 2));
-            // falseNorthing is never subtracted from y, so only a false northing of 0 is handled,
-            // which is what GreekGrid passes.
             double psid = ((1 + n) / a / (1 + n * n / 4 + n * n * n * n / 64) * y) / k0;
             double psid2 = 1.5 * n * (1 - .5625 * n * n) * Math.Sin(2 * psid);
             double psid4 = ((n * n / 16) * (21 - 27.5 * n * n) * Math.Sin(4 * psid));
@@ -85,7 +83,7 @@ namespace SpatialReference
             double b = 635675.231424518e1;     //polar radius
             
             double x = this.coordinate[0];
-            double y = this.coordinate[1];
+            double y = this.coordinate[1] - falseNorthing;
             double k0 = scaleFactor;
 
             double n = ((a - b) / (a + b));

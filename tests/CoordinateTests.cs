@@ -39,6 +39,16 @@ namespace SpatialReference.Tests
         }
 
         [Fact]
+        public void UnprojectRemovesFalseNorthing()
+        {
+            GCoordinate world = new TMProjected(259476.490, 6244327.510).Unproject(1.0, 500000, 10000000, 21, 6378388, 6356911.9461279465);
+            Assert.Equal(-33.9, world.coordinate[0], 1e-7);
+            Assert.Equal(18.4, world.coordinate[1], 1e-7);
+            Assert.Equal(6378388, world.a);
+            Assert.Equal(6356911.9461279465, world.b);
+        }
+
+        [Fact]
         public void UnprojectToWGS84ReturnsLatitudeLongitude()
         {
             WGS84 world = new TMProjected(475907.853, 4202688.376).UnprojectToWGS84(0.9996, 500000, 0, 24);
