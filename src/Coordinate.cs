@@ -46,13 +46,10 @@ namespace SpatialReference
 
             double psi = psid + psid2 + psid4 + psid6 + psid8;
 
-            // n0 counts whole millions of metres in the easting, and m removes them with the false
-            // easting, so 1,500,000 gives n0 = 1 and m = 1,000,000 - falseEasting.
-            double n0 = Math.Floor(x / 1000000);                                                
             double lat1 = Math.Sqrt(1 + e2 * Math.Cos(psi) * Math.Cos(psi));
             double lam1 = Math.Sqrt(e2 * Math.Cos(psi) * Math.Cos(psi));
 
-            double m = x - falseEasting - n0 * 1000000;
+            double m = x - falseEasting;
             double mx = m * b / k0 / Math.Pow(a, 2);
 
             double lamd = Math.Atan(lat1 / Math.Cos(psi) * ((Math.Exp(mx) - Math.Exp(-mx)) / 2) *
@@ -96,11 +93,10 @@ namespace SpatialReference
 
             double psi = psid + psid2 + psid4 + psid6 + psid8;
 
-            double n0 = Math.Floor(x / 1000000);
             double lat1 = Math.Sqrt(1 + e2 * Math.Cos(psi) * Math.Cos(psi));
             double lam1 = Math.Sqrt(e2 * Math.Cos(psi) * Math.Cos(psi));
 
-            double m = x - falseEasting - n0 * 1000000;
+            double m = x - falseEasting;
             double mx = m * b / k0 / Math.Pow(a, 2);
 
             double lamd = Math.Atan(lat1 / Math.Cos(psi) * ((Math.Exp(mx) - Math.Exp(-mx)) / 2) *

@@ -19,6 +19,11 @@ namespace SpatialReference.Tests
             double[] world = GreekGrid.GreekToWorld(new[] { 475758.930, 4202400.814 });
             Assert.Equal(37.9715, world[0], 1e-7);
             Assert.Equal(23.7257, world[1], 1e-7);
+
+            // Kastellorizo lies past easting 1,000,000.
+            world = GreekGrid.GreekToWorld(new[] { 1002793.754, 4014457.228 });
+            Assert.Equal(36.147, world[0], 1e-7);
+            Assert.Equal(29.588, world[1], 1e-7);
         }
 
         [Fact]
@@ -46,6 +51,10 @@ namespace SpatialReference.Tests
             Assert.Equal(18.4, world.coordinate[1], 1e-7);
             Assert.Equal(6378388, world.a);
             Assert.Equal(6356911.9461279465, world.b);
+
+            world = new TMProjected(1002940.768, 4014746.486).Unproject(0.9996, 500000, 0, 24, 6378137, 6356752.31424518);
+            Assert.Equal(36.147, world.coordinate[0], 1e-7);
+            Assert.Equal(29.588, world.coordinate[1], 1e-7);
         }
 
         [Fact]
