@@ -154,8 +154,8 @@ namespace SpatialReference
                                    double ks,              //scale factor
                                    double rw, double rf, double rk)  //rotations in radians
         {
-            double lat = this.coordinate[0] * Math.PI / (double)180;
-            double lon = this.coordinate[1] * Math.PI / (double)180;
+            double lat = this.coordinate[0] * Math.PI / 180;
+            double lon = this.coordinate[1] * Math.PI / 180;
 
             // Overwrites the e2 field on this instance as a side effect of the transform.
             e2 = (Math.Pow(a, 2) - Math.Pow(b, 2)) / Math.Pow(a, 2);
@@ -173,7 +173,7 @@ namespace SpatialReference
             double sk = Math.Sin(rk);
             double r11 = cf * ck;
             double r12 = -cf * sk;
-            double r13 = Math.Sin(rf);
+            double r13 = sf;
             double r21 = sw * sf * ck + cw * sk;
             double r22 = -sw * sf * sk + cw * ck;
             double r23 = -sw * cf;
