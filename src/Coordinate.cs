@@ -73,11 +73,8 @@ namespace SpatialReference
         /// </summary>
         public WGS84 UnprojectToWGS84(double scaleFactor, double falseEasting, double falseNorthing, double meridian)
         {
-            // An int here makes a - b and a + b still evaluate in double because b is double.
-            int a = 6378137;                // equatorial radius
-            // 635675.231424518e1 is 6356752.31424518 metres, the same polar radius as in the WGS84
-            // constructor.
-            double b = 635675.231424518e1;     //polar radius
+            double a = 6378137;                // equatorial radius
+            double b = 6356752.31424518;     //polar radius
             
             double x = this.coordinate[0];
             double y = this.coordinate[1] - falseNorthing;
@@ -260,7 +257,7 @@ namespace SpatialReference
         {
             this.coordinate = new double[2] { latitude, longitude };
             a = 6378137;
-            b = 635675.231424518e1;
+            b = 6356752.31424518;
         }
     }
 
