@@ -285,8 +285,7 @@ namespace SpatialReference
             			
             // Copies into a fresh two-element array so callers do not share the intermediate
             // coordinate array.
-            double[] geogr = new double[2] {wgs84[0], wgs84[1] };
-			return geogr;
+            return new double[2] { wgs84[0], wgs84[1] };
         }
     }
 }
